@@ -69,11 +69,12 @@ namespace System.Speech.Synthesis {
                 start.ArgumentList.Add(arg);
             }
             using Process process = Process.Start(start);
+            // stderr is read alongside stdout, so neither pipe can fill up and block espeak-ng.
+            var error = process.StandardError.ReadToEndAsync();
             string output = process.StandardOutput.ReadToEnd();
-            string error = process.StandardError.ReadToEnd();
             process.WaitForExit();
             if (process.ExitCode != 0) {
-                throw new InvalidOperationException("espeak-ng: " + error);
+                throw new InvalidOperationException("espeak-ng: " + error.Result);
             }
             return output;
         }
