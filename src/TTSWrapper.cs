@@ -148,6 +148,8 @@ namespace Crosstales.RTVoice.TTSWrapper {
                 // of being written to the file.
                 synth.SetOutputToWaveFile(file);
                 synth.Speak(textData);
+                // Disposing closes the wave file, so it is complete and unlocked once "DONE" is read.
+                synth.Dispose();
                 Console.WriteLine("DONE");
                 // The file name is echoed after "DONE" so the caller can match the result to its
                 // request.

@@ -17,7 +17,7 @@ namespace System.Speech.Synthesis {
         public VoiceInfo VoiceInfo { get; init; }
     }
 
-    public class SpeechSynthesizer {
+    public class SpeechSynthesizer : IDisposable {
         private string voice;
         private string file;
 
@@ -60,6 +60,10 @@ namespace System.Speech.Synthesis {
             // "--" keeps a text that starts with '-' from being read as an option.
             args.AddRange(new[] { "--", text });
             espeak(args.ToArray());
+        }
+
+        // Nothing to release: espeak-ng has closed the wave file when Speak returns.
+        public void Dispose() {
         }
 
         // espeak-ng's own output is read here, so none of it lands among the caller's stdout lines.
